@@ -356,6 +356,7 @@ namespace Beta_0_JP
                             // Marks the entry as asked; once every batch entry is here, the check
                             // on a later correct answer ends the batch.
                             checkStackWhthFalseElements.Add(stackWhthFalseElements[randomCount[this.rnd]]);
+                            randomCount[this.rnd] = ChoosePage.listWhthAllElements.IndexOf(stackWhthFalseElements[randomCount[this.rnd]]);
 
                             int a = 0;
 
@@ -569,6 +570,7 @@ namespace Beta_0_JP
 
 
                             checkStackWhthFalseElements.Add(stackWhthFalseElements[randomCount[this.rnd]]);
+                            randomCount[this.rnd] = ChoosePage.listWhthAllElements.IndexOf(stackWhthFalseElements[randomCount[this.rnd]]);
 
 
 

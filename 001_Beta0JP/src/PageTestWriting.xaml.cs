@@ -136,6 +136,7 @@ namespace Beta_0_JP
                             // Recording the asked entry is what lets the count check above end the
                             // round.
                             checkStackWhthFalseElements.Add(stackWhthFalseElements[rnd]);
+                            rnd = ChoosePage.listWhthAllElements.IndexOf(stackWhthFalseElements[rnd]);
                             
                             frameBack.BackgroundColor = Color.Transparent;
                             answerSyllable.Focus();
@@ -237,6 +238,7 @@ namespace Beta_0_JP
 
                             checkedQuestionLabel = questionSyllable.Text; //new label
                             checkStackWhthFalseElements.Add(stackWhthFalseElements[rnd]);
+                            rnd = ChoosePage.listWhthAllElements.IndexOf(stackWhthFalseElements[rnd]);
 
                             frameBack.BackgroundColor = Color.Transparent;
                             answerSyllable.Focus();
