@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -72,7 +73,7 @@ namespace Beta0JP.Tests
             }
         }
 
-        static void AssertChart(string screen, System.Collections.Generic.IEnumerable<string> syllables, System.Collections.Generic.IEnumerable<string> readings)
+        static void AssertChart(string screen, IEnumerable<string> syllables, IEnumerable<string> readings)
         {
             var kana = syllables.ToList();
             Assert.Equal(kana, Regex.Matches(screen, @"\[\d+\] (\S+)").Select(m => m.Groups[1].Value).Where(kana.Contains));
