@@ -17,8 +17,9 @@ namespace Xamarin.Forms
 
         public static void Init(Context activity, Bundle bundle)
         {
-            // DependencyService scans these assemblies once; the XAML resources loader lives in Xamarin.Forms.Xaml.
-            typeof(Xaml.Extensions).Assembly.GetTypes();
+            // DependencyService scans the loaded assemblies once; the XAML resources loader lives in Xamarin.Forms.Xaml,
+            // which naming one of its types loads.
+            _ = typeof(Xaml.Extensions).Assembly;
             Device.PlatformServices = new PhonePlatformServices();
             DependencyService.Register<ISystemResourcesProvider, PhoneSystemResources>();
             MessagingCenter.Unsubscribe<Page, AlertArguments>(alerts, Page.AlertSignalName);
