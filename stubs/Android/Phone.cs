@@ -457,7 +457,8 @@ namespace Android.App
 
         /// <summary>
         /// Runs one command once the app has settled: tap N, type N TEXT, enter N, back, an alert's button text or
-        /// quit. The numbers are those of the screen as it is now.
+        /// quit. The numbers are those of the screen as it is now. Returns once the app has settled again, so the
+        /// timers and database writes that the command started are done.
         /// </summary>
         public void Do(string command)
         {
@@ -507,6 +508,7 @@ namespace Android.App
                     Act(words[0], targets[number - 1], words.Length > 2 ? words[2] : "");
                 }
             });
+            WaitSettled();
         }
 
         void Answer(AlertArguments waiting, bool result)

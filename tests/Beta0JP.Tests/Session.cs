@@ -47,17 +47,12 @@ namespace Beta0JP.Tests
 
         public string[] Lines => Screen.Split(Environment.NewLine);
 
-        /// <summary>
-        /// Runs the commands, then waits until the app has settled, so that the timers and database writes they
-        /// started are done before the test looks.
-        /// </summary>
         public Session Do(params string[] commands)
         {
             foreach (var command in commands)
             {
                 Phone.Do(command);
             }
-            Phone.Screen();
             return this;
         }
 
