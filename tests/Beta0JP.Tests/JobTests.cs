@@ -13,9 +13,6 @@ namespace Beta0JP.Tests
     /// </summary>
     public class JobTests
     {
-        const string Hiragana = "JapanAlphabetHiragana";
-        const string Katakana = "JapanAlphabetKatakana";
-
         [Fact]
         public void LaunchShowsTheSplashForThreeSecondsThenTheMainPageAndCopiesTheDatabase()
         {
@@ -99,7 +96,7 @@ namespace Beta0JP.Tests
         {
             using (var app = new Session())
             {
-                app.SetCounts(Katakana, 6, 3, 2, 1);
+                app.SetCounts(Session.Katakana, 6, 3, 2, 1);
                 app.OpenChartsAfresh().Tap("Katakana").Tap("カ");
                 Assert.Equal(new[] { "== InformationSyllablePage", "[1] (button)", "カ [2] ⟳ #FF5F5F", "katakana", "-ka-", "2% / 2 1", "correct all 3 uncorrect" }, app.Lines);
                 Assert.StartsWith("== TabbedPageHiraganaKatakana", app.Tap("(button)").Screen);
@@ -111,7 +108,7 @@ namespace Beta0JP.Tests
         {
             using (var app = new Session())
             {
-                app.SetCounts(Hiragana, 7, 5, 4, 1);
+                app.SetCounts(Session.Hiragana, 7, 5, 4, 1);
                 app.OpenChartsAfresh().Tap("き #FFD1C9").Tap("⟳");
                 Assert.EndsWith("!! Alert: Do you really want to reset your progress? [Yes] [No]", app.Screen);
                 app.Do("No");

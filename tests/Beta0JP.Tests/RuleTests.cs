@@ -12,9 +12,6 @@ namespace Beta0JP.Tests
     /// </summary>
     public class RuleTests
     {
-        const string Hiragana = "JapanAlphabetHiragana";
-        const string Katakana = "JapanAlphabetKatakana";
-
         [Fact]
         public void NextNeedsFourSyllablesAcrossBothChartsAndTheHiraganaTabsNextThreeHiragana()
         {
@@ -98,12 +95,12 @@ namespace Beta0JP.Tests
         {
             using (var app = new Session())
             {
-                app.SetCounts(Hiragana, 1, 25, 20, 5);
-                app.SetCounts(Hiragana, 2, 50, 20, 30);
-                app.SetCounts(Hiragana, 3, 20, 10, 10);
-                app.SetCounts(Hiragana, 4, 90, 80, 10);
-                app.SetCounts(Katakana, 1, 6, 3, 3);
-                app.SetCounts(Katakana, 4, 90, 80, 10);
+                app.SetCounts(Session.Hiragana, 1, 25, 20, 5);
+                app.SetCounts(Session.Hiragana, 2, 50, 20, 30);
+                app.SetCounts(Session.Hiragana, 3, 20, 10, 10);
+                app.SetCounts(Session.Hiragana, 4, 90, 80, 10);
+                app.SetCounts(Session.Katakana, 1, 6, 3, 3);
+                app.SetCounts(Session.Katakana, 4, 90, 80, 10);
                 app.OpenChartsAfresh();
                 Assert.Equal("[4] [ ] Ø [5] あ #FFE6C4 [6] い #FFD6C8 [7] う #FFD6C8 [8] え #CDFFD9 [9] お", app.Line("あ"));
                 Assert.Equal("[4] [ ] Ø [5] ア #FCD0CB [6] イ [7] ウ [8] エ #CDFFD9 [9] オ", app.Tap("Katakana").Line("ア"));
@@ -115,10 +112,10 @@ namespace Beta0JP.Tests
         {
             using (var app = new Session())
             {
-                app.SetCounts(Hiragana, 1, 10000, 1000, 9000);
-                app.SetCounts(Hiragana, 2, 50, 40, 10);
-                app.SetCounts(Katakana, 1, 9999, 999, 999);
-                app.SetCounts(Katakana, 2, 30, 10, 20);
+                app.SetCounts(Session.Hiragana, 1, 10000, 1000, 9000);
+                app.SetCounts(Session.Hiragana, 2, 50, 40, 10);
+                app.SetCounts(Session.Katakana, 1, 9999, 999, 999);
+                app.SetCounts(Session.Katakana, 2, 30, 10, 20);
                 app.OpenChartsAfresh();
                 Assert.Equal(new[] { "100% / 999+ 999+", "correct all 9999+ uncorrect" }, app.Tap("あ").Lines.Skip(5));
                 Assert.Equal(new[] { "52% / 40 10", "correct all 50 uncorrect" }, app.Tap("(button)").Tap("い").Lines.Skip(5));
@@ -135,7 +132,7 @@ namespace Beta0JP.Tests
             using (var first = new Session())
             {
                 data = first.Data;
-                first.SetCounts(Hiragana, 1, 2, 2, 0);
+                first.SetCounts(Session.Hiragana, 1, 2, 2, 0);
             }
             using (var second = new Session(data))
             {

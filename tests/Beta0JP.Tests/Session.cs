@@ -21,6 +21,9 @@ namespace Beta0JP.Tests
     /// </summary>
     sealed class Session : IDisposable
     {
+        public const string Hiragana = "JapanAlphabetHiragana";
+        public const string Katakana = "JapanAlphabetKatakana";
+
         readonly StringWriter output = new StringWriter();
         readonly TextWriter console = Console.Out;
         public readonly string Data;
