@@ -541,7 +541,7 @@ namespace Beta_0_JP
                                 {
                                     continue;
                                 }
-                                if (checkedAllSyllable.Distinct().Count() != 4 && randomInTrueCheck.Distinct().Count() != 4)
+                                if (checkedAllSyllable.Distinct().Count() != 4 || randomInTrueCheck.Distinct().Count() != 4)
                                 {
                                     continue;
                                 }
@@ -557,13 +557,16 @@ namespace Beta_0_JP
 
 
 
+                            // Past the batch's first question the prompt shown belongs to an asked
+                            // entry; an unasked one with the same reading (カ after か) is still
+                            // taken, or the last of them could never be drawn.
                             do
                             {
                                 this.rnd = random.Next(0, 4);
                                 checkedQuestionLabel = stackWhthFalseElements[randomCount[this.rnd]].EngSyllable;
                                 question = stackWhthFalseElements[randomCount[this.rnd]].JapanSyllable;
 
-                            } while (checkedQuestionLabel == checkedQuestionLabelResult ||
+                            } while ((checkedQuestionLabel == checkedQuestionLabelResult && checkStackWhthFalseElements.Count == 0) ||
                                      checkStackWhthFalseElements.Contains(stackWhthFalseElements[randomCount[this.rnd]]));
                             checkedQuestionLabelResult = checkedQuestionLabel;
                             questionSyllable.Text = checkedQuestionLabel;
@@ -654,6 +657,7 @@ namespace Beta_0_JP
                 else
                 {
                     Vibration.Vibrate(TimeSpan.FromSeconds(0.15));
+                    listWhthFalseElements.Add(ChoosePage.listWhthAllElements[randomCount[rnd]]);
                     if (MainPage.listWhthAllElementsHiragana[ChoosePage.listWhthAllElements[randomCount[rnd]].Id - 1].JapanSyllable ==
                         ChoosePage.listWhthAllElements[randomCount[rnd]].JapanSyllable)
                     {

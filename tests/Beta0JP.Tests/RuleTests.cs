@@ -141,38 +141,61 @@ namespace Beta0JP.Tests
             }
         }
 
-        [Fact]
-        public void CardReviewRoundAsksAMissedSyllableAndRecordsItsAnswerOnIt()
+        [Theory]
+        [InlineData("JAPANESE ENGLISH")]
+        [InlineData("ENGLISH JAPANESE")]
+        public void CardReviewRoundAsksEachMissedSyllableOnceAndRecordsItsAnswerOnIt(string direction)
         {
             using (var app = new Session())
             {
-                app.OpenSettings("あ", "か").Tap("START");
-                var readings = Session.Readings;
+                app.OpenSettings("あ", "か").Tap(direction).Tap("START");
                 var missed = new List<string>();
-                var answered = 1;
+                var answered = 0;
                 var (question, answers) = app.Test();
                 while (missed.Count < 4)
                 {
                     // Misses only syllables past the first four of the chosen list, so that an index into the
                     // missed ones never names the same syllable in the full list.
-                    if (!missed.Contains(question) && !"あいうえ".Contains(question))
+                    if (!missed.Contains(question) && !"あいうえ".Contains(Asked(question).JapanSyllable))
                     {
-                        app.Do("tap " + answers.First(a => a.Key != readings[question]).Value);
+                        app.Do("tap " + answers.First(a => a.Key != Answer(question)).Value);
                         missed.Add(question);
                     }
                     answered++;
-                    (question, answers) = app.Do("tap " + answers[readings[question]]).Test();
+                    (question, answers) = app.Do("tap " + answers[Answer(question)]).Test();
                 }
 
-                Assert.Contains(question, missed);
                 var vibrations = Regex.Matches(app.Output, "~ vibrate").Count;
-                var before = Session.HiraganaRows.Single(r => r.JapanSyllable == question);
-                app.Do("tap " + answers[readings[question]]);
+                var before = Session.HiraganaRows;
+                var reviewed = new List<string>();
+                for (var i = 0; i < missed.Count; i++)
+                {
+                    reviewed.Add(question);
+                    (question, answers) = app.Do("tap " + answers[Answer(question)]).Test();
+                }
+                Assert.Equal(missed.OrderBy(q => q), reviewed.OrderBy(q => q));
                 Assert.Equal(vibrations, Regex.Matches(app.Output, "~ vibrate").Count);
-                var row = Session.HiraganaRows.Single(r => r.JapanSyllable == question);
-                Assert.Equal((before.TotalCount + 1, before.TrueCount + 1, 1), (row.TotalCount, row.TrueCount, row.FalseCount));
-                Assert.Equal(answered + missed.Count, Session.HiraganaRows.Sum(r => r.TotalCount));
+                Assert.All(missed.Select(Asked), row => Assert.Equal(
+                    (before[row.Id - 1].TotalCount + 1, before[row.Id - 1].TrueCount + 1, 1), (row.TotalCount, row.TrueCount, row.FalseCount)));
+                Assert.Equal(answered + missed.Count * 2, Session.HiraganaRows.Sum(r => r.TotalCount));
             }
+        }
+
+        /// <summary>
+        /// The chosen hiragana that a test asks, by its syllable or by its reading.
+        /// </summary>
+        static DbTables Asked(string question)
+        {
+            return Session.HiraganaRows.Single(r => r.JapanSyllable == question || r.EngSyllable == question);
+        }
+
+        /// <summary>
+        /// The right answer to a question: the reading of a syllable, or the syllable of a reading.
+        /// </summary>
+        static string Answer(string question)
+        {
+            var row = Asked(question);
+            return question == row.JapanSyllable ? row.EngSyllable : row.JapanSyllable;
         }
 
         [Fact]
