@@ -187,6 +187,7 @@ namespace Beta_0_JP
                 randomCount = new int[countAllElements];
                 randomCount[0] = rnd.Next(0, countAllElements);
 
+                // The readings must differ too, or the prompt would fit two buttons (か and カ).
                 do
                 {
                     for (int i = 0; i < 4; i++)
@@ -194,7 +195,8 @@ namespace Beta_0_JP
                         randomCount[i] = random.Next(0, countAllElements);
                         checkedAllSyllable[i] = ChoosePage.listWhthAllElements[randomCount[i]].JapanSyllable;
                     }
-                } while (checkedAllSyllable.Distinct().Count() != 4);
+                } while (checkedAllSyllable.Distinct().Count() != 4 ||
+                         randomCount.Take(4).Select(i => ChoosePage.listWhthAllElements[i].EngSyllable).Distinct().Count() != 4);
 
                 this.rnd = rnd.Next(0, 4);
                 checkedQuestionLabelResult = ChoosePage.listWhthAllElements[randomCount[this.rnd]].EngSyllable;
@@ -621,6 +623,7 @@ namespace Beta_0_JP
                                     checkedAllSyllable[i] = ChoosePage.listWhthAllElements[randomCount[i]].JapanSyllable;
                                 }
                             } while (checkedAllSyllable.Distinct().Count() != 4 ||
+                            randomCount.Take(4).Select(i => ChoosePage.listWhthAllElements[i].EngSyllable).Distinct().Count() != 4 ||
                             checkedAllSyllable[0] == lastTranslate[0] ||
                             checkedAllSyllable[1] == lastTranslate[1] ||
                             checkedAllSyllable[2] == lastTranslate[2] ||

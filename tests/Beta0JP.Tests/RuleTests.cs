@@ -181,6 +181,21 @@ namespace Beta0JP.Tests
             }
         }
 
+        [Fact]
+        public void CardButtonsOfferOneSyllableOfTheAskedReadingWhenBothChartsShareIt()
+        {
+            using (var app = new Session())
+            {
+                app.Tap("START").TickLine("か").Tap("Katakana").TickLine("カ").Tap("NEXT").Tap("ENGLISH JAPANESE").Tap("START");
+                for (var i = 0; i < 6; i++)
+                {
+                    var (question, answers) = app.Test();
+                    var right = Assert.Single(answers, a => Session.Readings[a.Key] == question);
+                    app.Do("tap " + right.Value);
+                }
+            }
+        }
+
         /// <summary>
         /// The chosen hiragana that a test asks, by its syllable or by its reading.
         /// </summary>
