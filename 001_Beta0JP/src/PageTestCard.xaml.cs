@@ -241,6 +241,14 @@ namespace Beta_0_JP
             {
                 if (buttons[column, row].Text == question)
                 {
+                    // Locked before the await, so a quick second tap can't answer this question again.
+                    for (int i = 1; i < 6; i += 4)
+                    {
+                        for (int k = 2; k < 7; k += 4)
+                        {
+                            buttons[i, k].IsEnabled = false;
+                        }
+                    }
                     // Finds the kana table by reading index Id - 1 in MainPage's hiragana list (Id
                     // 1 → index 0) and comparing syllables, then the katakana list. If neither
                     // matches, nothing is recorded.
@@ -465,6 +473,14 @@ namespace Beta_0_JP
             {
                 if (buttons[column, row].Text == question)
                 {
+                    // Locked before the await, so a quick second tap can't answer this question again.
+                    for (int i = 1; i < 6; i += 4)
+                    {
+                        for (int k = 2; k < 7; k += 4)
+                        {
+                            buttons[i, k].IsEnabled = false;
+                        }
+                    }
                     if (MainPage.listWhthAllElementsHiragana[ChoosePage.listWhthAllElements[randomCount[rnd]].Id - 1].JapanSyllable ==
                    ChoosePage.listWhthAllElements[randomCount[rnd]].JapanSyllable)
                     {
