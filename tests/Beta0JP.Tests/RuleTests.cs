@@ -213,28 +213,29 @@ namespace Beta0JP.Tests
             return question == row.JapanSyllable ? row.EngSyllable : row.JapanSyllable;
         }
 
-        [Fact]
-        public void WritingRepeatRoundAsksTheMissedSyllableAndRecordsItsAnswerOnIt()
+        [Theory]
+        [InlineData("JAPANESE ENGLISH")]
+        [InlineData("ENGLISH JAPANESE")]
+        public void WritingRepeatRoundAsksTheMissedSyllableAndRecordsItsAnswerOnIt(string direction)
         {
             using (var app = new Session())
             {
-                app.OpenSettings("あ", "か").Tap("WRITE TEST").Tap("START");
+                app.OpenSettings("あ", "か").Tap(direction).Tap("WRITE TEST").Tap("START");
                 var question = app.Test().Question;
-                if (question == "あ")
+                if (Asked(question).JapanSyllable == "あ")
                 {
                     // The first of the chosen list: an index into the missed ones would name it too.
-                    question = app.Do("type 1 a", "enter 1").Test().Question;
+                    question = app.Do("type 1 " + Answer(question), "enter 1").Test().Question;
                 }
                 for (var i = 0; i < 9; i++)
                 {
                     app.Do("type 1 zz", "enter 1");
                 }
-                var reading = Session.Readings[question];
-                Assert.Equal(question, app.Do("type 1 " + reading, "enter 1").Test().Question);
+                Assert.Equal(question, app.Do("type 1 " + Answer(question), "enter 1").Test().Question);
 
-                app.Do("type 1 " + reading, "enter 1");
+                app.Do("type 1 " + Answer(question), "enter 1");
                 Assert.Equal(9, Regex.Matches(app.Output, "~ vibrate").Count);
-                var row = Session.HiraganaRows.Single(r => r.JapanSyllable == question);
+                var row = Asked(question);
                 Assert.Equal((11, 2, 9), (row.TotalCount, row.TrueCount, row.FalseCount));
             }
         }
