@@ -95,14 +95,17 @@ namespace Beta_0_JP
                     }
                     
                     // Misses collect with duplicates until there are more than 8 of them. Then
-                    // each distinct missed syllable moves into the repeat stack once. For example,
-                    // 9 misses over 4 syllables add 4 entries.
+                    // each distinct missed syllable moves into the repeat stack once, unless it is
+                    // there already. For example, 9 misses over 4 syllables add 4 entries.
                     if (listWhthFalseElements.Count > 8)
                     {
                         var distinctWhthFalseElements = new List<DbTables>(listWhthFalseElements.Distinct());
                         for (int i = 0; i < distinctWhthFalseElements.Count; i++)
                         {
-                            stackWhthFalseElements.Add(distinctWhthFalseElements[i]);
+                            if (!stackWhthFalseElements.Contains(distinctWhthFalseElements[i]))
+                            {
+                                stackWhthFalseElements.Add(distinctWhthFalseElements[i]);
+                            }
                         }
                         listWhthFalseElements.Clear();
                     }
@@ -126,11 +129,13 @@ namespace Beta_0_JP
                         Device.StartTimer(TimeSpan.FromSeconds(1), () =>
                         {
                             int countWhthElements = stackWhthFalseElements.Count;
+                            // Each stacked entry is asked once a round, even right after the same
+                            // prompt was answered.
                             do
                             {
                                 rnd = random.Next(0, countWhthElements);
                                 questionSyllable.Text = stackWhthFalseElements[rnd].JapanSyllable;
-                            } while (questionSyllable.Text == checkedQuestionLabel && checkStackWhthFalseElements.Contains(stackWhthFalseElements[rnd]));
+                            } while (checkStackWhthFalseElements.Contains(stackWhthFalseElements[rnd]));
 
                             checkedQuestionLabel = questionSyllable.Text; //new label
                             // Recording the asked entry is what lets the count check above end the
@@ -210,7 +215,10 @@ namespace Beta_0_JP
                         var distinctWhthFalseElements = new List<DbTables>(listWhthFalseElements.Distinct());
                         for (int i = 0; i < distinctWhthFalseElements.Count; i++)
                         {
-                            stackWhthFalseElements.Add(distinctWhthFalseElements[i]);
+                            if (!stackWhthFalseElements.Contains(distinctWhthFalseElements[i]))
+                            {
+                                stackWhthFalseElements.Add(distinctWhthFalseElements[i]);
+                            }
                         }
                         listWhthFalseElements.Clear();
                     }
@@ -234,7 +242,7 @@ namespace Beta_0_JP
                                 rnd = random.Next(0, countWhthElements);
                                 
                                 questionSyllable.Text = stackWhthFalseElements[rnd].EngSyllable;
-                            } while (questionSyllable.Text == checkedQuestionLabel && checkStackWhthFalseElements.Contains(stackWhthFalseElements[rnd]));
+                            } while (checkStackWhthFalseElements.Contains(stackWhthFalseElements[rnd]));
 
                             checkedQuestionLabel = questionSyllable.Text; //new label
                             checkStackWhthFalseElements.Add(stackWhthFalseElements[rnd]);
