@@ -409,6 +409,8 @@ namespace Beta_0_JP
             ScrollView scrollView = new ScrollView { Content = HiraganaMainGrid };
 
             //next button 
+            // A new button for each page, so the static field never carries an older page's handler.
+            NextButtonHiragana = new Button();
             NextButtonHiragana.FontFamily = "CarmenSans";
             // Hidden by transparent colours and disabled rather than removed, so it keeps its
             // cell. OnAppearing restores its look once enough syllables are chosen.

@@ -16,8 +16,8 @@ namespace Beta_0_JP
         /// </summary>
         public static List<string> listKatakanaAllSyllable = new List<string>();
         /// <summary>
-        /// Created once and only restyled afterwards. Its hidden state uses transparent colours
-        /// plus IsEnabled = false, not IsVisible.
+        /// Made anew by each page, so it never carries an older page's handler. Its hidden state
+        /// uses transparent colours plus IsEnabled = false, not IsVisible.
         /// </summary>
         public static Button NextButtonKatakana = new Button();
         public static int idKatakana;
@@ -311,6 +311,7 @@ namespace Beta_0_JP
 
             //Кнопку Next
 
+            NextButtonKatakana = new Button();
             NextButtonKatakana.FontFamily = "CarmenSans";
             NextButtonKatakana.BorderWidth = 5;
             NextButtonKatakana.BackgroundColor = Color.Transparent;
