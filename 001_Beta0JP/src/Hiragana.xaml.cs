@@ -724,9 +724,8 @@ namespace Beta_0_JP
 
         async void ButtonNext_Clicked(object sender, EventArgs e)
         {
-            // Needs at least three hiragana ids of its own, whatever the katakana count.
-            // OnAppearing shows the button on a combined count of four.
-            if (listHiraganaAllSyllable.Count() > 2)
+            // Needs four ids across both charts, the count on which OnAppearing shows the button.
+            if (listHiraganaAllSyllable.Count() + Katakana.listKatakanaAllSyllable.Count() > 3)
             {
                 // Disabled before navigating so further taps can't push another ChoosePage while
                 // this push is awaited.

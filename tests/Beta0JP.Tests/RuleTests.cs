@@ -13,7 +13,7 @@ namespace Beta0JP.Tests
     public class RuleTests
     {
         [Fact]
-        public void NextNeedsFourSyllablesAcrossBothChartsAndTheHiraganaTabsNextThreeHiragana()
+        public void NextNeedsFourSyllablesAcrossBothCharts()
         {
             using (var app = new Session())
             {
@@ -25,9 +25,7 @@ namespace Beta0JP.Tests
 
                 app.Do("back").TickLine("や").TickLine("わ");
                 Assert.DoesNotContain("NEXT", app.Screen);
-                app.Tap("Katakana").TickLine("ワ").Tap("Hiragana").Tap("NEXT");
-                Assert.StartsWith("== TabbedPageHiraganaKatakana", app.Screen);
-                Assert.StartsWith("== ChoosePage", app.Tap("Katakana").Tap("NEXT").Screen);
+                Assert.StartsWith("== ChoosePage", app.Tap("Katakana").TickLine("ワ").Tap("Hiragana").Tap("NEXT").Screen);
             }
         }
 
