@@ -439,15 +439,24 @@ namespace Beta_0_JP
         private void selectButtonHiraganaClicked(object sender2, EventArgs e2, int id)
         {
             // id picks the block: 0 covers lines at rows 1–31, 1 covers rows 37–49, 2 covers rows
-            // 55–88. count moves in step with i and indexes the checkbox array directly. Each box
-            // is flipped, not set, so a partly ticked block ends with its ticks inverted. Every
-            // flip fires OnCheckBoxCheckedChanged, which rescans the whole table.
+            // 55–88. count moves in step with i and indexes the checkbox array directly. Every box
+            // is ticked, or cleared when all of them were ticked already. Every change fires
+            // OnCheckBoxCheckedChanged, which rescans the whole table.
             int count = 1;
+            int end = 34;
             switch (id)
             {
                 case 0: break;
-                case 1: count = 37; break;
-                case 2: count = 55; break;
+                case 1: count = 37; end = 52; break;
+                case 2: count = 55; end = 91; break;
+            }
+            bool allChecked = true;
+            for (int i = count; i < end; i += 3)
+            {
+                if (!checkBoxHiragana[i].IsChecked)
+                {
+                    allChecked = false;
+                }
             }
             switch (id)
             {
@@ -462,7 +471,7 @@ namespace Beta_0_JP
                             case 52: continue;
 
                         }
-                        if (checkBoxHiragana[count].IsChecked == true)
+                        if (allChecked)
                         {
                             checkBoxHiragana[count].IsChecked = false;
                         }
@@ -483,7 +492,7 @@ namespace Beta_0_JP
                             case 52: continue;
 
                         }
-                        if (checkBoxHiragana[count].IsChecked == true)
+                        if (allChecked)
                         {
                             checkBoxHiragana[count].IsChecked = false;
                         }
@@ -504,7 +513,7 @@ namespace Beta_0_JP
                             case 52: continue;
 
                         }
-                        if (checkBoxHiragana[count].IsChecked == true)
+                        if (allChecked)
                         {
                             checkBoxHiragana[count].IsChecked = false;
                         }

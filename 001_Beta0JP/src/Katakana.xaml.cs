@@ -349,13 +349,19 @@ namespace Beta_0_JP
                 startCycle = 55;
                 endCycle = 91;
             }
-            // Each checkbox is inverted on its own, so a partly selected block comes out inverted,
-            // not all on. Every change fires OnCheckBoxCheckedChanged once.
+            // Every checkbox is ticked, or cleared when all of them were ticked already. Every
+            // change fires OnCheckBoxCheckedChanged once.
+            bool allChecked = true;
+            for (int i = startCycle; i < endCycle; i += 3)
+            {
+                if (!checkBoxKatakana[i].IsChecked)
+                    allChecked = false;
+            }
             for (int i = startCycle; i < endCycle; i += 3)
             {
                 if (i == 34) continue;
                 if (i == 52) continue;
-                if (checkBoxKatakana[i].IsChecked)
+                if (allChecked)
                     checkBoxKatakana[i].IsChecked = false;
                 else
                     checkBoxKatakana[i].IsChecked = true;

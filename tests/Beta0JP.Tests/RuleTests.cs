@@ -30,20 +30,21 @@ namespace Beta0JP.Tests
         }
 
         [Fact]
-        public void BlockButtonsInvertTheCheckboxesOfTheirBlockOnly()
+        public void BlockButtonsTickTheirWholeBlockOnlyOrClearItWhenAllIsTicked()
         {
             using (var app = new Session())
             {
+                var block = new[] { "あ", "か", "さ", "た", "な", "は", "ま", "や", "ら", "わ", "ん" };
                 app.Tap("START").TickLine("か").Do("tap " + SelectButtons(app)[0]);
-                Assert.False(app.Ticked("か"));
-                Assert.All(new[] { "あ", "さ", "た", "な", "は", "ま", "や", "ら", "わ", "ん" }, s => Assert.True(app.Ticked(s)));
+                Assert.All(block, s => Assert.True(app.Ticked(s)));
                 Assert.False(app.Ticked("が"));
+                app.Do("tap " + SelectButtons(app)[0]);
+                Assert.All(block, s => Assert.False(app.Ticked(s)));
                 app.Do("tap " + SelectButtons(app)[2]);
                 Assert.True(app.Ticked("きゃ") && app.Ticked("ぴゃ"));
 
                 app.Tap("Katakana").TickLine("ガ").Do("tap " + SelectButtons(app)[1]);
-                Assert.False(app.Ticked("ガ"));
-                Assert.All(new[] { "ザ", "ダ", "バ", "パ" }, s => Assert.True(app.Ticked(s)));
+                Assert.All(new[] { "ガ", "ザ", "ダ", "バ", "パ" }, s => Assert.True(app.Ticked(s)));
                 Assert.False(app.Ticked("カ") || app.Ticked("キャ"));
             }
         }
