@@ -42,12 +42,10 @@ namespace Beta_0_JP
 
         async void ButtonAboutusBack_Clicked(object sender, EventArgs e)
         {
-            // Disabled before the push so a second tap can't push another MainPage while the first
-            // navigation is still running.
+            // Disabled before the pop so a second tap can't pop again while the first navigation
+            // is still running.
             ButtonAboutusBack.IsEnabled = false;
-            // Goes back by pushing a new MainPage rather than popping, so each round trip adds
-            // pages to the stack.
-            await Navigation.PushAsync(new MainPage());
+            await Navigation.PopAsync();
         }
 
         protected override void OnAppearing()

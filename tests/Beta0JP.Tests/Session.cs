@@ -113,7 +113,7 @@ namespace Beta0JP.Tests
         }
 
         /// <summary>
-        /// Opens the charts from a new main page (About Us pushes one), which loads the progress from the database again.
+        /// Opens the charts after a trip to About Us: the main page shows again and loads the progress from the database.
         /// </summary>
         public Session OpenChartsAfresh()
         {
