@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
@@ -16,6 +17,8 @@ namespace Beta_0_JP.Droid
         NoHistory = true)]
     public class JPWelnovo : Activity
     {
+        CancellationTokenSource startup;
+
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
@@ -24,15 +27,25 @@ namespace Beta_0_JP.Droid
         protected override async void OnResume()
         {
             base.OnResume();
-            await SimulateStartup();
+            startup = new CancellationTokenSource();
+            await SimulateStartup(startup.Token);
         }
 
-        async Task SimulateStartup()
+        protected override void OnPause()
+        {
+            startup.Cancel();
+            base.OnPause();
+        }
+
+        async Task SimulateStartup(CancellationToken token)
         {
             // Runs on every resume, so the three-second wait restarts after each return to the
-            // foreground.
+            // foreground; OnPause cancels the wait before, so MainActivity starts once.
             await Task.Delay(TimeSpan.FromSeconds(3));
-            StartActivity(new Intent(Application.Context, typeof(MainActivity)));
+            if (!token.IsCancellationRequested)
+            {
+                StartActivity(new Intent(Application.Context, typeof(MainActivity)));
+            }
         }
     }
 }

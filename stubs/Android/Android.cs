@@ -26,6 +26,10 @@ namespace Android.App
         {
         }
 
+        protected virtual void OnPause()
+        {
+        }
+
         /// <summary>
         /// The back button; by default it finishes the activity.
         /// </summary>
@@ -52,6 +56,11 @@ namespace Android.App
         internal void Resume()
         {
             OnResume();
+        }
+
+        internal void Pause()
+        {
+            OnPause();
         }
     }
 

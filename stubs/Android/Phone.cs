@@ -230,6 +230,7 @@ namespace Android.App
             Post(state =>
             {
                 var top = activities.LastOrDefault();
+                top?.Pause();
                 if (top != null && top.GetType().GetCustomAttribute<ActivityAttribute>()?.NoHistory == true)
                 {
                     activities.Remove(top);
@@ -244,6 +245,7 @@ namespace Android.App
 
         internal void Finish(Activity activity)
         {
+            activity.Pause();
             activities.Remove(activity);
             if (activities.Count == 0)
             {
