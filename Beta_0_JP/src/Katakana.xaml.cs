@@ -94,14 +94,12 @@ namespace Beta_0_JP
 
             // Outer 2×2 grid. The scroll view spans all of it, and the Next button overlays the
             // bottom-right cell: 1/3 of the width and 1/11 of the height.
-            var girdNext = new Grid() { Padding = 0, RowSpacing = 0, ColumnSpacing = 0 }; ;
-            girdNext.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(2, GridUnitType.Star) });
-            girdNext.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            var gridNext = new Grid() { Padding = 0, RowSpacing = 0, ColumnSpacing = 0 };
+            gridNext.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(2, GridUnitType.Star) });
+            gridNext.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
 
-            girdNext.RowDefinitions.Add(new RowDefinition { Height = new GridLength(10, GridUnitType.Star) });
-            girdNext.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
-
-            Grid grid2 = girdNext;
+            gridNext.RowDefinitions.Add(new RowDefinition { Height = new GridLength(10, GridUnitType.Star) });
+            gridNext.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
 
             /// Рисуем кнопки 
             int btnCount = 0;
@@ -306,7 +304,7 @@ namespace Beta_0_JP
 
             //заполняем все элементами сетки
             var content = new ScrollView { Content = grid };
-            // Replaced at the end of the constructor, where the scroll view is moved into grid2.
+            // Replaced at the end of the constructor, where the scroll view is moved into gridNext.
             Content = content;
 
             //Кнопку Next
@@ -323,12 +321,12 @@ namespace Beta_0_JP
             NextButtonKatakana.FontSize = 25;
 
             // Added after the scroll view, so the button is drawn on top of it.
-            grid2.Children.Add(content, 0, 0);
-            grid2.Children.Add(NextButtonKatakana, 1, 1);
+            gridNext.Children.Add(content, 0, 0);
+            gridNext.Children.Add(NextButtonKatakana, 1, 1);
             Grid.SetRowSpan(content, 2);
             Grid.SetColumnSpan(content, 2);
 
-            Content = grid2;
+            Content = gridNext;
         }
 
         /// <summary>
