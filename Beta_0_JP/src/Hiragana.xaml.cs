@@ -156,12 +156,12 @@ namespace Beta_0_JP
 
             }
 
-            Grid HiragHiragMainGrid = new Grid { Padding = 0, RowSpacing = 0, ColumnSpacing = 0 };
-            HiragHiragMainGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(2, GridUnitType.Star) });
-            HiragHiragMainGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            Grid HiraganaNextGrid = new Grid { Padding = 0, RowSpacing = 0, ColumnSpacing = 0 };
+            HiraganaNextGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(2, GridUnitType.Star) });
+            HiraganaNextGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
 
-            HiragHiragMainGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(10, GridUnitType.Star) });
-            HiragHiragMainGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
+            HiraganaNextGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(10, GridUnitType.Star) });
+            HiraganaNextGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
 
 
             string str = "";
@@ -426,12 +426,12 @@ namespace Beta_0_JP
 
             // The scroll view fills both rows and columns. NEXT takes the bottom-right cell and,
             // being added later, is drawn above the scroll view.
-            HiragHiragMainGrid.Children.Add(scrollView, 0,0);
-            HiragHiragMainGrid.Children.Add(NextButtonHiragana, 1,1);
+            HiraganaNextGrid.Children.Add(scrollView, 0,0);
+            HiraganaNextGrid.Children.Add(NextButtonHiragana, 1,1);
             Grid.SetRowSpan(scrollView, 2);
             Grid.SetColumnSpan(scrollView, 2);
 
-            Content = HiragHiragMainGrid;
+            Content = HiraganaNextGrid;
 
         }
 
