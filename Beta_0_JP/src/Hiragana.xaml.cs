@@ -62,7 +62,7 @@ namespace Beta_0_JP
         public static Button NextButtonHiragana = new Button();
 
         public static bool hiragana = false;
-        public int ultraNumber;
+        public int colorIndex;
 
         /// <summary>
         /// These arrays are indexed [column, row] by grid cell. Grid rows run up to 89.
@@ -616,24 +616,24 @@ namespace Beta_0_JP
                                 // / 5 = 20, capped to 19.
                                 if (MainPage.listWhthAllElementsHiragana[count].TrueCount > MainPage.listWhthAllElementsHiragana[count].FalseCount)
                                 {
-                                    ultraNumber = (int)(MainPage.listWhthAllElementsHiragana[count].TrueCount * 1.3) / 5;
+                                    colorIndex = (int)(MainPage.listWhthAllElementsHiragana[count].TrueCount * 1.3) / 5;
                                 }
                                 else if (MainPage.listWhthAllElementsHiragana[count].TrueCount < MainPage.listWhthAllElementsHiragana[count].FalseCount)
                                 {
-                                    ultraNumber = (int)(MainPage.listWhthAllElementsHiragana[count].TrueCount * 0.7) / 5;
+                                    colorIndex = (int)(MainPage.listWhthAllElementsHiragana[count].TrueCount * 0.7) / 5;
                                 }
                                 else if (MainPage.listWhthAllElementsHiragana[count].TrueCount == MainPage.listWhthAllElementsHiragana[count].FalseCount)
                                 {
-                                    ultraNumber = MainPage.listWhthAllElementsHiragana[count].TrueCount / 5;
+                                    colorIndex = MainPage.listWhthAllElementsHiragana[count].TrueCount / 5;
                                 }
-                                if (ultraNumber >= 20)
+                                if (colorIndex >= 20)
                                 {
-                                    ultraNumber = 19;
+                                    colorIndex = 19;
                                 }
                                 // A syllable never quizzed stays white whatever the index.
                                 if (MainPage.listWhthAllElementsHiragana[count].TotalCount != 0)
                                 {
-                                    buttonsHiragana[j, i].TextColor = Color.FromHex(MainPage.stackColors[ultraNumber]);
+                                    buttonsHiragana[j, i].TextColor = Color.FromHex(MainPage.stackColors[colorIndex]);
                                 }
                                 else
                                 {
@@ -650,23 +650,23 @@ namespace Beta_0_JP
                     {
                         if (MainPage.listWhthAllElementsHiragana[count].TrueCount > MainPage.listWhthAllElementsHiragana[count].FalseCount)
                         {
-                            ultraNumber = (int)(MainPage.listWhthAllElementsHiragana[count].TrueCount * 1.3) / 5;
+                            colorIndex = (int)(MainPage.listWhthAllElementsHiragana[count].TrueCount * 1.3) / 5;
                         }
                         else if (MainPage.listWhthAllElementsHiragana[count].TrueCount < MainPage.listWhthAllElementsHiragana[count].FalseCount)
                         {
-                            ultraNumber = (int)(MainPage.listWhthAllElementsHiragana[count].TrueCount * 0.7) / 5;
+                            colorIndex = (int)(MainPage.listWhthAllElementsHiragana[count].TrueCount * 0.7) / 5;
                         }
                         else if (MainPage.listWhthAllElementsHiragana[count].TrueCount == MainPage.listWhthAllElementsHiragana[count].FalseCount)
                         {
-                            ultraNumber = MainPage.listWhthAllElementsHiragana[count].TrueCount / 5;
+                            colorIndex = MainPage.listWhthAllElementsHiragana[count].TrueCount / 5;
                         }
-                        if (ultraNumber >= 20)
+                        if (colorIndex >= 20)
                         {
-                            ultraNumber = 19;
+                            colorIndex = 19;
                         }
                         if (MainPage.listWhthAllElementsHiragana[count].TotalCount != 0)
                         {
-                            buttonsHiragana[j, i].TextColor = Color.FromHex(MainPage.stackColors[ultraNumber]);
+                            buttonsHiragana[j, i].TextColor = Color.FromHex(MainPage.stackColors[colorIndex]);
                         }
                         else
                         {

@@ -42,7 +42,7 @@ namespace Beta_0_JP
         /// <summary>
         /// Index into MainPage.stackColors, clamped to 0..19 in OnAppearing.
         /// </summary>
-        public int ultraNumber;
+        public int colorIndex;
 
         public Katakana()
         {
@@ -446,26 +446,26 @@ namespace Beta_0_JP
                             {
                                 // E.g. TrueCount 10, FalseCount 3 gives (int)(13 / 5) = 2. With
                                 // FalseCount 12, 0.7 is used instead: (int)(7 / 5) = 1.
-                                ultraNumber = (int)((MainPage.listWhthAllElementsKatakana[countButton].TrueCount * 1.3) / 5);
+                                colorIndex = (int)((MainPage.listWhthAllElementsKatakana[countButton].TrueCount * 1.3) / 5);
                             }
                             else if (MainPage.listWhthAllElementsKatakana[countButton].TrueCount < MainPage.listWhthAllElementsKatakana[countButton].FalseCount)
                             {
-                                ultraNumber = (int)((MainPage.listWhthAllElementsKatakana[countButton].TrueCount * 0.7) / 5);
+                                colorIndex = (int)((MainPage.listWhthAllElementsKatakana[countButton].TrueCount * 0.7) / 5);
                             }
                             else if (MainPage.listWhthAllElementsKatakana[countButton].TrueCount == MainPage.listWhthAllElementsKatakana[countButton].FalseCount)
                             {
-                                ultraNumber = (int)(MainPage.listWhthAllElementsKatakana[countButton].TrueCount / 5);
+                                colorIndex = (int)(MainPage.listWhthAllElementsKatakana[countButton].TrueCount / 5);
                             }
                             // Keeps the index inside the 20 entries of stackColors. TrueCount 80
                             // with more right than wrong would otherwise give 20.
-                            if (ultraNumber >= 20)
+                            if (colorIndex >= 20)
                             {
-                                ultraNumber = 19;
+                                colorIndex = 19;
                             }
-                            // Syllables never asked stay white, whatever ultraNumber holds.
+                            // Syllables never asked stay white, whatever colorIndex holds.
                             if (MainPage.listWhthAllElementsKatakana[countButton].TotalCount != 0)
                             {
-                                buttonsKatakana[j, i].TextColor = Color.FromHex(MainPage.stackColors[ultraNumber]);
+                                buttonsKatakana[j, i].TextColor = Color.FromHex(MainPage.stackColors[colorIndex]);
                             }
                             else
                             {
@@ -481,23 +481,23 @@ namespace Beta_0_JP
                     {
                         if (MainPage.listWhthAllElementsKatakana[countButton].TrueCount > MainPage.listWhthAllElementsKatakana[countButton].FalseCount)
                         {
-                            ultraNumber = (int)((MainPage.listWhthAllElementsKatakana[countButton].TrueCount * 1.3) / 5);
+                            colorIndex = (int)((MainPage.listWhthAllElementsKatakana[countButton].TrueCount * 1.3) / 5);
                         }
                         else if (MainPage.listWhthAllElementsKatakana[countButton].TrueCount < MainPage.listWhthAllElementsKatakana[countButton].FalseCount)
                         {
-                            ultraNumber = (int)((MainPage.listWhthAllElementsKatakana[countButton].TrueCount * 0.7) / 5);
+                            colorIndex = (int)((MainPage.listWhthAllElementsKatakana[countButton].TrueCount * 0.7) / 5);
                         }
                         else if (MainPage.listWhthAllElementsKatakana[countButton].TrueCount == MainPage.listWhthAllElementsKatakana[countButton].FalseCount)
                         {
-                            ultraNumber = (int)(MainPage.listWhthAllElementsKatakana[countButton].TrueCount / 5);
+                            colorIndex = (int)(MainPage.listWhthAllElementsKatakana[countButton].TrueCount / 5);
                         }
-                        if (ultraNumber >= 20)
+                        if (colorIndex >= 20)
                         {
-                            ultraNumber = 19;
+                            colorIndex = 19;
                         }
                         if (MainPage.listWhthAllElementsKatakana[countButton].TotalCount != 0)
                         {
-                            buttonsKatakana[j, i].TextColor = Color.FromHex(MainPage.stackColors[ultraNumber]);
+                            buttonsKatakana[j, i].TextColor = Color.FromHex(MainPage.stackColors[colorIndex]);
                         }
                         else
                         {
