@@ -454,7 +454,7 @@ namespace Beta_0_JP
                             }
                             else if (MainPage.listWhthAllElementsKatakana[countButton].TrueCount == MainPage.listWhthAllElementsKatakana[countButton].FalseCount)
                             {
-                                colorIndex = (int)(MainPage.listWhthAllElementsKatakana[countButton].TrueCount / 5);
+                                colorIndex = MainPage.listWhthAllElementsKatakana[countButton].TrueCount / 5;
                             }
                             // Keeps the index inside the 20 entries of stackColors. TrueCount 80
                             // with more right than wrong would otherwise give 20.
@@ -489,7 +489,7 @@ namespace Beta_0_JP
                         }
                         else if (MainPage.listWhthAllElementsKatakana[countButton].TrueCount == MainPage.listWhthAllElementsKatakana[countButton].FalseCount)
                         {
-                            colorIndex = (int)(MainPage.listWhthAllElementsKatakana[countButton].TrueCount / 5);
+                            colorIndex = MainPage.listWhthAllElementsKatakana[countButton].TrueCount / 5;
                         }
                         if (colorIndex >= 20)
                         {
