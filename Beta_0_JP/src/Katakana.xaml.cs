@@ -261,7 +261,7 @@ namespace Beta_0_JP
             }
 
             // Рисуем название звуков даку и хандаку
-            var labelDakandKanda = new Label
+            var labelDakuonHandakuon = new Label
             {
                 Text = " dakuon & handakuon",
                 TextColor = Color.FromHex("#6B6A6A"),
@@ -271,8 +271,8 @@ namespace Beta_0_JP
             };
 
             // Title row of the second block.
-            grid.Children.Add(labelDakandKanda, 0, 33);
-            Grid.SetColumnSpan(labelDakandKanda, 8);
+            grid.Children.Add(labelDakuonHandakuon, 0, 33);
+            Grid.SetColumnSpan(labelDakuonHandakuon, 8);
 
             var labelJoon = new Label
             {
@@ -288,18 +288,18 @@ namespace Beta_0_JP
             Grid.SetColumnSpan(labelJoon, 8);
 
             // Select all Button
-            int selectTrue = 0;
+            int row = 0;
             for (int i = 0; i < 3; i++)
             {
                 // Places the buttons on rows 0, 35 and 53: the third pass would give 70, which is
                 // pulled back to 53.
-                if (selectTrue > 50) selectTrue = 53;
+                if (row > 50) row = 53;
                 selectButtonKatakana[i] = new Button();
                 selectButtonKatakana[i].Style = (Style)Resources["buttonSelect"];
                 int index = i;
                 selectButtonKatakana[i].Clicked += (s, e) => selectButtonKatakanaClicked(s, e, index);
-                grid.Children.Add(selectButtonKatakana[i], 0, selectTrue);
-                selectTrue += 35;
+                grid.Children.Add(selectButtonKatakana[i], 0, row);
+                row += 35;
             }
 
             //заполняем все элементами сетки
