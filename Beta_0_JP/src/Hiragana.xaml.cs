@@ -806,12 +806,12 @@ namespace Beta_0_JP
                                 {
                                     buttonsHiragana[j, i].Scale = 1.5;
                                     checkBoxHiragana[i].Color = Color.FromHex("#ff5f5f");
-                                    int count2 = count + 1;
+                                    int expectedId = count + 1;
                                     // The test looks for count + 1, while the entry added is the
                                     // record's Id. The two match when Ids run 1, 2, 3… in list
                                     // order, and that is what keeps an entry from being added
                                     // twice.
-                                    if (!listHiraganaAllSyllable.Contains(count2.ToString()))
+                                    if (!listHiraganaAllSyllable.Contains(expectedId.ToString()))
                                     {
 
                                         // 107 is the number of syllable buttons, so this holds for
@@ -833,8 +833,8 @@ namespace Beta_0_JP
                         {
                             buttonsHiragana[j, i].Scale = 1.5;
                             checkBoxHiragana[i].Color = Color.FromHex("#ff5f5f");
-                            int count2 = count + 1;
-                            if (!listHiraganaAllSyllable.Contains(count2.ToString()))
+                            int expectedId = count + 1;
+                            if (!listHiraganaAllSyllable.Contains(expectedId.ToString()))
                             {
 
                                 if (count < 107)
@@ -862,10 +862,10 @@ namespace Beta_0_JP
                                     buttonsHiragana[j, i].Scale = 1;
                                     checkBoxHiragana[i].Color = Color.FromHex("#ffffff");
                                     
-                                    int count2 = count + 1;
+                                    int expectedId = count + 1;
                                     // Removal is likewise keyed on count + 1 matching the stored
                                     // Id.
-                                    if (listHiraganaAllSyllable.Contains(count2.ToString()))
+                                    if (listHiraganaAllSyllable.Contains(expectedId.ToString()))
                                     {
                                         if (count < 107)
                                         {
@@ -884,8 +884,8 @@ namespace Beta_0_JP
                             
                             buttonsHiragana[j, i].Scale = 1;
                             checkBoxHiragana[i].Color = Color.FromHex("#ffffff");
-                            int count2 = count + 1;
-                            if (listHiraganaAllSyllable.Contains(count2.ToString()))
+                            int expectedId = count + 1;
+                            if (listHiraganaAllSyllable.Contains(expectedId.ToString()))
                             {
                                 if (count < 107)
                                 {

@@ -613,11 +613,11 @@ namespace Beta_0_JP
                             {
                                 buttonsKatakana[j, i].Scale = 1.5;
                                 checkBoxKatakana[i].Color = Color.FromHex("#ff5f5f");
-                                int numberString = count + 1;
+                                int expectedId = count + 1;
                                 // The check looks for count + 1 but adds the element's Id. It only
                                 // stops duplicates when the Id at position n is n + 1, e.g. index
                                 // 0 has Id 1.
-                                if (!listKatakanaAllSyllable.Contains(numberString.ToString()) && count < 107)
+                                if (!listKatakanaAllSyllable.Contains(expectedId.ToString()) && count < 107)
                                 {
                                     listKatakanaAllSyllable.Add(MainPage.listWhthAllElementsKatakana[count].Id.ToString());
                                 }
@@ -633,8 +633,8 @@ namespace Beta_0_JP
                             
                             buttonsKatakana[j, i].Scale = 1.5;
                             checkBoxKatakana[i].Color = Color.FromHex("#ff5f5f");
-                            int numberString = count + 1;
-                            if (!listKatakanaAllSyllable.Contains(numberString.ToString()) && count < 107)
+                            int expectedId = count + 1;
+                            if (!listKatakanaAllSyllable.Contains(expectedId.ToString()) && count < 107)
                             {
                                 listKatakanaAllSyllable.Add(MainPage.listWhthAllElementsKatakana[count].Id.ToString());
                             }
@@ -655,8 +655,8 @@ namespace Beta_0_JP
                             {
                                 buttonsKatakana[j, i].Scale = 1;
                                 checkBoxKatakana[i].Color = Color.FromHex("#ffffff");
-                                int numberString = count + 1;
-                                if (listKatakanaAllSyllable.Contains(numberString.ToString()) && count < 107)
+                                int expectedId = count + 1;
+                                if (listKatakanaAllSyllable.Contains(expectedId.ToString()) && count < 107)
                                 {
                                     listKatakanaAllSyllable.Remove(MainPage.listWhthAllElementsKatakana[count].Id.ToString());
                                 }
@@ -672,8 +672,8 @@ namespace Beta_0_JP
                             
                             buttonsKatakana[j, i].Scale = 1;
                             checkBoxKatakana[i].Color = Color.FromHex("#ffffff");
-                            int numberString = count + 1;
-                            if (listKatakanaAllSyllable.Contains(numberString.ToString()) && count < 107)
+                            int expectedId = count + 1;
+                            if (listKatakanaAllSyllable.Contains(expectedId.ToString()) && count < 107)
                             {
                                 listKatakanaAllSyllable.Remove(MainPage.listWhthAllElementsKatakana[count].Id.ToString());
                             }
