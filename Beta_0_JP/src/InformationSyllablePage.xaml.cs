@@ -25,9 +25,9 @@ namespace Beta_0_JP
         /// </summary>
         public InformationSyllablePage()
         {
-            string one = "";
-            int fcount = 0;
-            int count = 0;
+            string percentText = "";
+            int score = 0;
+            int colorIndex = 0;
             InitializeComponent();
 
             if (Hiragana.hiragana)
@@ -71,43 +71,43 @@ namespace Beta_0_JP
                 // 10.
                 if (MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].TrueCount > MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].FalseCount)
                 {
-                    fcount = (int)(MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].TrueCount * 1.3);
-                    one = fcount.ToString();
-                    count = fcount / 5;
+                    score = (int)(MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].TrueCount * 1.3);
+                    percentText = score.ToString();
+                    colorIndex = score / 5;
                 }
                 else if (MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].TrueCount < MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].FalseCount)
                 {
-                    fcount = (int)(MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].TrueCount * 0.7);
-                    count = fcount / 5;
-                    one = fcount.ToString();
+                    score = (int)(MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].TrueCount * 0.7);
+                    colorIndex = score / 5;
+                    percentText = score.ToString();
                 }
                 else if (MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].TrueCount == MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].FalseCount)
                 {
-                    fcount = MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].TrueCount;
-                    count = fcount / 5;
-                    one = fcount.ToString();
+                    score = MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].TrueCount;
+                    colorIndex = score / 5;
+                    percentText = score.ToString();
                 }
                 else if (MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].TotalCount == 0)
                 {
-                    count = 0;
-                    one = "0";
+                    colorIndex = 0;
+                    percentText = "0";
                 }
 
                 // From 100 upward the label is fixed at "100%" and the colour index at 19. This
                 // keeps the index in the range 0 to 19 for stackColors.
-                if (fcount >= 100)
+                if (score >= 100)
                 {
-                    one = "100";
-                    count = 19;
+                    percentText = "100";
+                    colorIndex = 19;
                 }
 
-                Percent.Text = one + "%";
+                Percent.Text = percentText + "%";
 
                 // An unanswered syllable gets a white outline instead of a colour from
                 // stackColors.
                 if (MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].TotalCount != 0)
                 {
-                    Triangle.Stroke = new SolidColorBrush(Color.FromHex(MainPage.stackColors[count]));
+                    Triangle.Stroke = new SolidColorBrush(Color.FromHex(MainPage.stackColors[colorIndex]));
                 }
                 else
                 {
@@ -155,39 +155,39 @@ namespace Beta_0_JP
 
                 if (MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TrueCount > MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].FalseCount)
                 {
-                    fcount = (int)(MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TrueCount * 1.3);
-                    one = fcount.ToString();
-                    count = fcount / 5;
+                    score = (int)(MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TrueCount * 1.3);
+                    percentText = score.ToString();
+                    colorIndex = score / 5;
                 }
                 else if (MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TrueCount < MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].FalseCount)
                 {
-                    fcount = (int)(MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TrueCount * 0.7);
-                    count = fcount / 5;
-                    one = fcount.ToString();
+                    score = (int)(MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TrueCount * 0.7);
+                    colorIndex = score / 5;
+                    percentText = score.ToString();
                 }
                 else if (MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TrueCount == MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].FalseCount)
                 {
-                    fcount = MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TrueCount;
-                    count = fcount / 5;
-                    one = fcount.ToString();
+                    score = MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TrueCount;
+                    colorIndex = score / 5;
+                    percentText = score.ToString();
                 }
                 else if (MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TotalCount == 0)
                 {
-                    count = 0;
-                    one = "0";
+                    colorIndex = 0;
+                    percentText = "0";
                 }
 
-                if (fcount >= 100)
+                if (score >= 100)
                 {
-                    one = "100";
-                    count = 19;
+                    percentText = "100";
+                    colorIndex = 19;
                 }
 
-                Percent.Text = one + "%";
+                Percent.Text = percentText + "%";
 
                 if (MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TotalCount != 0)
                 {
-                    Triangle.Stroke = new SolidColorBrush(Color.FromHex(MainPage.stackColors[count]));
+                    Triangle.Stroke = new SolidColorBrush(Color.FromHex(MainPage.stackColors[colorIndex]));
                 }
                 else
                 {
@@ -238,7 +238,7 @@ namespace Beta_0_JP
         {
             if (switchToButtonResetHiragana)
             {
-                int file = 0;
+                int position = 0;
                 // Rows step by 3 from 1 to 88. Rows up to 53 hold five syllable columns (3 to 7),
                 // and later rows hold three syllable columns (2, 4 and 6).
                 for (int row = 1; row < 91; row += 3)
@@ -250,19 +250,19 @@ namespace Beta_0_JP
                             // The key is row and column joined with no separator, for example row
                             // 10 and column 4 give "104". It must match the format of the entries
                             // in exclusionOfbuttons.
-                            string ex = string.Format("{0}{1}", row, column);
+                            string key = string.Format("{0}{1}", row, column);
 
                             // Excluded cells and rows 34 and 52 are skipped without advancing
-                            // file, so file counts only real syllable buttons.
-                            if (!Hiragana.exclusionOfbuttons.Contains(ex) && row != 34 && row != 52)
+                            // position, so position counts only real syllable buttons.
+                            if (!Hiragana.exclusionOfbuttons.Contains(key) && row != 34 && row != 52)
                             {
-                                if (file == id)
+                                if (position == id)
                                 {
                                     Hiragana.buttonsHiragana[column, row].TextColor = Xamarin.Forms.Color.FromHex("#FFFFFF");
                                 }
-                                // file advances for every counted cell, even after the match, so
+                                // position advances for every counted cell, even after the match, so
                                 // id must be below the total count or nothing is recoloured.
-                                file++;
+                                position++;
                             }
                         }
                     }
@@ -270,11 +270,11 @@ namespace Beta_0_JP
                     {
                         for (int column = 2; column < 8; column += 2)
                         {
-                            if (file == id)
+                            if (position == id)
                             {
                                 Hiragana.buttonsHiragana[column, row].TextColor = Xamarin.Forms.Color.FromHex("#FFFFFF");
                             }
-                            file++;
+                            position++;
                         }
                     }
 
@@ -282,22 +282,22 @@ namespace Beta_0_JP
             }
             else if (switchToButtonResetKatakana)
             {
-                int file = 0;
+                int position = 0;
                 for (int row = 1; row < 91; row += 3)
                 {
                     if (row <= 53)
                     {
                         for (int column = 3; column < 8; column++)
                         {
-                            string ex = string.Format("{0}{1}", row, column);
+                            string key = string.Format("{0}{1}", row, column);
 
-                            if (!Hiragana.exclusionOfbuttons.Contains(ex) && row != 34 && row != 52)
+                            if (!Hiragana.exclusionOfbuttons.Contains(key) && row != 34 && row != 52)
                             {
-                                if (file == id)
+                                if (position == id)
                                 {
                                     Katakana.buttonsKatakana[column, row].TextColor = Xamarin.Forms.Color.FromHex("#FFFFFF");
                                 }
-                                file++;
+                                position++;
                             }
                         }
                     }
@@ -305,11 +305,11 @@ namespace Beta_0_JP
                     {
                         for (int column = 2; column < 8; column += 2)
                         {
-                            if (file == id)
+                            if (position == id)
                             {
                                 Katakana.buttonsKatakana[column, row].TextColor = Xamarin.Forms.Color.FromHex("#FFFFFF");
                             }
-                            file++;
+                            position++;
                         }
                     }
                 }
