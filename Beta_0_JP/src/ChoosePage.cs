@@ -16,7 +16,7 @@ namespace Beta_0_JP
         /// This is set only in buttonStartClicked, so it keeps its last value until Start is
         /// pressed again.
         /// </summary>
-        public static int swtch;//0 trasncription,1 -engSyllable
+        public static int direction;//0 trasncription,1 -engSyllable
         public ChoosePage()
         {
             InitializeComponent();
@@ -48,16 +48,16 @@ namespace Beta_0_JP
         async void buttonStartClicked(object sender, EventArgs e)
         {
             // Only one of each checkmark pair is ever visible, because each click handler shows
-            // one mark and hides its partner, so at most one branch sets swtch and only one test
+            // one mark and hides its partner, so at most one branch sets direction and only one test
             // opens.
             if (TopLeftCheckMark.IsVisible == true)
             {
-                swtch = 1;
+                direction = 1;
                 
             }
             if (TopRightCheckMark.IsVisible == true)
             {
-                swtch = 0;  
+                direction = 0;  
             }
             if (BotLeftCheckMark.IsVisible == true)
             {

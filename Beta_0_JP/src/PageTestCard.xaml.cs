@@ -70,8 +70,8 @@ namespace Beta_0_JP
         /// </summary>
         private int[] randomCount;
         /// <summary>
-        /// Expected button text: the asked entry's EngSyllable when swtch is 1, its JapanSyllable
-        /// when swtch is 0.
+        /// Expected button text: the asked entry's EngSyllable when direction is 1, its JapanSyllable
+        /// when direction is 0.
         /// </summary>
         private string question;
 
@@ -154,9 +154,9 @@ namespace Beta_0_JP
 
 
 
-            // With swtch 1 the Japanese syllable is asked and the buttons show EngSyllable; with
-            // swtch 0 it is the reverse.
-            if (ChoosePage.swtch == 1)
+            // With direction 1 the Japanese syllable is asked and the buttons show EngSyllable; with
+            // direction 0 it is the reverse.
+            if (ChoosePage.direction == 1)
             {
                 int countAllElements = ChoosePage.listWhthAllElements.Count;
                 Random rnd = new Random();
@@ -180,7 +180,7 @@ namespace Beta_0_JP
                 question = ChoosePage.listWhthAllElements[randomCount[this.rnd]].EngSyllable;
                 questionSyllable.Text = checkedQuestionLabelResult;
             }
-            else if (ChoosePage.swtch == 0)
+            else if (ChoosePage.direction == 0)
             {
                 int countAllElements = ChoosePage.listWhthAllElements.Count;
                 Random rnd = new Random();
@@ -237,7 +237,7 @@ namespace Beta_0_JP
         /// </summary>
         private async void OnButtonClicked(object sender, EventArgs e, int column, int row)
         {
-            if (ChoosePage.swtch == 1)
+            if (ChoosePage.direction == 1)
             {
                 if (buttons[column, row].Text == question)
                 {
@@ -469,7 +469,7 @@ namespace Beta_0_JP
                     }
                 }
             }
-            else if (ChoosePage.swtch == 0)
+            else if (ChoosePage.direction == 0)
             {
                 if (buttons[column, row].Text == question)
                 {

@@ -23,9 +23,9 @@ namespace Beta_0_JP
         {
             InitializeComponent();
             
-            // When swtch is 1, the Japanese syllable is shown and the Latin reading is expected.
+            // When direction is 1, the Japanese syllable is shown and the Latin reading is expected.
             // Otherwise the Latin reading is shown and the Japanese syllable is expected.
-            if (ChoosePage.swtch == 1)
+            if (ChoosePage.direction == 1)
             {
                 int countWhthAllElements = ChoosePage.listWhthAllElements.Count;
                 // The upper bound of Next is exclusive, so rnd is a valid index. The list must
@@ -75,7 +75,7 @@ namespace Beta_0_JP
         
          async void TextChangedAnswer(object sender, EventArgs e)
         {
-            if (ChoosePage.swtch == 1)
+            if (ChoosePage.direction == 1)
             {
                 // Lowercasing lets capitalised Latin input count as correct.
                 if (answerSyllable.Text.ToLower() == ChoosePage.listWhthAllElements[rnd].EngSyllable)
