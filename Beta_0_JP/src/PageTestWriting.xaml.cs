@@ -53,8 +53,8 @@ namespace Beta_0_JP
             Regex regex = new Regex("[^a-z,ぁ-ゖ, ゠-ヿ ]", RegexOptions.IgnoreCase);
             // Commas and spaces are removed first, because the pattern above would otherwise let
             // them through.
-            string trform = System.Text.RegularExpressions.Regex.Replace(answerSyllable.Text, @"[ ',', ' ' ]", "");
-            string formatted = regex.Replace(trform, "");
+            string withoutSeparators = Regex.Replace(answerSyllable.Text, @"[ ',', ' ' ]", "");
+            string formatted = regex.Replace(withoutSeparators, "");
 
             // Setting Text below raises TextChanged again. On that second pass the text is already
             // filtered, so this check is false and the handler stops.
