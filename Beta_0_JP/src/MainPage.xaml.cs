@@ -32,8 +32,6 @@ namespace Beta_0_JP
             var grid = new Grid { };
 
             int countShow = 11;
-            int row = 1;
-            int columnIncrementValue = 0;
 
             for (var i = 0; i < countShow; i++)
             {
