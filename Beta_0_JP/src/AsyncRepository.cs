@@ -68,7 +68,7 @@ namespace Beta_0_JP
                 // Drops the trailing " UNION " (7 characters) left after the last SELECT. If
                 // neither list has entries, result stays empty and the query runs on an empty
                 // string.
-                result = result.Remove(result.Length - 7);
+                result = result.Remove(result.Length - union.Length);
             }
 
             return await database.QueryAsync<DbTables>(result, args.ToArray()).ConfigureAwait(false);
