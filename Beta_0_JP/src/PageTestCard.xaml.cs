@@ -159,9 +159,8 @@ namespace Beta_0_JP
             if (ChoosePage.direction == 1)
             {
                 int countAllElements = ChoosePage.listWhthAllElements.Count;
-                Random rnd = new Random();
                 randomCount = new int[countAllElements];
-                randomCount[0] = rnd.Next(0, countAllElements);
+                randomCount[0] = random.Next(0, countAllElements);
 
                 // Redraws all four until their texts differ; the list needs at least four distinct
                 // texts or this loop never ends.
@@ -174,8 +173,7 @@ namespace Beta_0_JP
                     }
                 } while (checkedAllSyllable.Distinct().Count() != 4);
 
-                // this.rnd is needed because the local Random named rnd hides the field here.
-                this.rnd = rnd.Next(0, 4);
+                this.rnd = random.Next(0, 4);
                 checkedQuestionLabelResult = ChoosePage.listWhthAllElements[randomCount[this.rnd]].JapanSyllable;
                 question = ChoosePage.listWhthAllElements[randomCount[this.rnd]].EngSyllable;
                 questionSyllable.Text = checkedQuestionLabelResult;
@@ -183,9 +181,8 @@ namespace Beta_0_JP
             else if (ChoosePage.direction == 0)
             {
                 int countAllElements = ChoosePage.listWhthAllElements.Count;
-                Random rnd = new Random();
                 randomCount = new int[countAllElements];
-                randomCount[0] = rnd.Next(0, countAllElements);
+                randomCount[0] = random.Next(0, countAllElements);
 
                 // The readings must differ too, or the prompt would fit two buttons (か and カ).
                 do
@@ -198,7 +195,7 @@ namespace Beta_0_JP
                 } while (checkedAllSyllable.Distinct().Count() != 4 ||
                          randomCount.Take(4).Select(i => ChoosePage.listWhthAllElements[i].EngSyllable).Distinct().Count() != 4);
 
-                this.rnd = rnd.Next(0, 4);
+                this.rnd = random.Next(0, 4);
                 checkedQuestionLabelResult = ChoosePage.listWhthAllElements[randomCount[this.rnd]].EngSyllable;
                 question = ChoosePage.listWhthAllElements[randomCount[this.rnd]].JapanSyllable;
                 questionSyllable.Text = checkedQuestionLabelResult;
