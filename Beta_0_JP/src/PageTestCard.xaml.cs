@@ -252,14 +252,12 @@ namespace Beta_0_JP
                     if (MainPage.listWhthAllElementsHiragana[ChoosePage.listWhthAllElements[randomCount[rnd]].Id - 1].JapanSyllable ==
                    ChoosePage.listWhthAllElements[randomCount[rnd]].JapanSyllable)
                     {
-                        int n = ChoosePage.listWhthAllElements[randomCount[rnd]].Id;
-                        await App.Database.AddTrueHiragana(n);
+                        await App.Database.AddTrueHiragana(ChoosePage.listWhthAllElements[randomCount[rnd]].Id);
                     }
                     else if (MainPage.listWhthAllElementsKatakana[ChoosePage.listWhthAllElements[randomCount[rnd]].Id - 1].JapanSyllable ==
                     ChoosePage.listWhthAllElements[randomCount[rnd]].JapanSyllable)
                     {
-                        int n = ChoosePage.listWhthAllElements[randomCount[rnd]].Id;
-                        await App.Database.AddTrueKatakana(n);
+                        await App.Database.AddTrueKatakana(ChoosePage.listWhthAllElements[randomCount[rnd]].Id);
                     }
 
                     // A batch forms only after four distinct entries were missed and while no
@@ -455,14 +453,12 @@ namespace Beta_0_JP
                     if (MainPage.listWhthAllElementsHiragana[ChoosePage.listWhthAllElements[randomCount[rnd]].Id - 1].JapanSyllable ==
                         ChoosePage.listWhthAllElements[randomCount[rnd]].JapanSyllable)
                     {
-                        int n = ChoosePage.listWhthAllElements[randomCount[rnd]].Id;
-                        await App.Database.AddFalseHiragana(n);
+                        await App.Database.AddFalseHiragana(ChoosePage.listWhthAllElements[randomCount[rnd]].Id);
                     }
                     else if (MainPage.listWhthAllElementsKatakana[ChoosePage.listWhthAllElements[randomCount[rnd]].Id - 1].JapanSyllable ==
                         ChoosePage.listWhthAllElements[randomCount[rnd]].JapanSyllable)
                     {
-                        int n = ChoosePage.listWhthAllElements[randomCount[rnd]].Id;
-                        await App.Database.AddFalseKatakana(n);
+                        await App.Database.AddFalseKatakana(ChoosePage.listWhthAllElements[randomCount[rnd]].Id);
                     }
                 }
             }
@@ -481,15 +477,13 @@ namespace Beta_0_JP
                     if (MainPage.listWhthAllElementsHiragana[ChoosePage.listWhthAllElements[randomCount[rnd]].Id - 1].JapanSyllable ==
                    ChoosePage.listWhthAllElements[randomCount[rnd]].JapanSyllable)
                     {
-                        int n = ChoosePage.listWhthAllElements[randomCount[rnd]].Id;
-                        await App.Database.AddTrueHiragana(n);
+                        await App.Database.AddTrueHiragana(ChoosePage.listWhthAllElements[randomCount[rnd]].Id);
 
                     }
                     else if (MainPage.listWhthAllElementsKatakana[ChoosePage.listWhthAllElements[randomCount[rnd]].Id - 1].JapanSyllable ==
                     ChoosePage.listWhthAllElements[randomCount[rnd]].JapanSyllable)
                     {
-                        int n = ChoosePage.listWhthAllElements[randomCount[rnd]].Id;
-                        await App.Database.AddTrueKatakana(n);
+                        await App.Database.AddTrueKatakana(ChoosePage.listWhthAllElements[randomCount[rnd]].Id);
                     }
 
                     if (listWhthFalseElements.Distinct().Count() >= 4 && checkStackWhthFalseElements.Count == 0)
@@ -677,14 +671,12 @@ namespace Beta_0_JP
                     if (MainPage.listWhthAllElementsHiragana[ChoosePage.listWhthAllElements[randomCount[rnd]].Id - 1].JapanSyllable ==
                         ChoosePage.listWhthAllElements[randomCount[rnd]].JapanSyllable)
                     {
-                        int n = ChoosePage.listWhthAllElements[randomCount[rnd]].Id;
-                        await App.Database.AddFalseHiragana(n);
+                        await App.Database.AddFalseHiragana(ChoosePage.listWhthAllElements[randomCount[rnd]].Id);
                     }
                     else if (MainPage.listWhthAllElementsKatakana[ChoosePage.listWhthAllElements[randomCount[rnd]].Id - 1].JapanSyllable ==
                         ChoosePage.listWhthAllElements[randomCount[rnd]].JapanSyllable)
                     {
-                        int n = ChoosePage.listWhthAllElements[randomCount[rnd]].Id;
-                        await App.Database.AddFalseKatakana(n);
+                        await App.Database.AddFalseKatakana(ChoosePage.listWhthAllElements[randomCount[rnd]].Id);
                     }
                 }
 
