@@ -15,7 +15,7 @@ namespace Beta_0_JP
         public string union = " UNION ";
 
         public static string result = ""; 
-        public static string resultHiragna = "";
+        public static string resultHiragana = "";
         public static string resultKatakana = "";
 
         public AsyncRepository(string databasePath)
