@@ -55,7 +55,7 @@ namespace Beta_0_JP
         /// Position in MainPage.listWhthAllElementsHiragana of the last syllable tapped, not its
         /// Id.
         /// </summary>
-        public static int idHiragana;
+        public static int indexHiragana;
 
 
 
@@ -696,7 +696,7 @@ namespace Beta_0_JP
         {
             
             hiragana = true;
-            idHiragana = id;
+            indexHiragana = id;
 
 
             for (int i = 1; i < 91; i += 3)

@@ -33,32 +33,32 @@ namespace Beta_0_JP
             if (Hiragana.hiragana)
             {
                 Alphabet.Text = "hiragana";
-                JapanSyllable.Text = MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].JapanSyllable;
-                EngSyllable.Text = "-" + MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].EngSyllable.ToLower() + "-";
+                JapanSyllable.Text = MainPage.listWhthAllElementsHiragana[Hiragana.indexHiragana].JapanSyllable;
+                EngSyllable.Text = "-" + MainPage.listWhthAllElementsHiragana[Hiragana.indexHiragana].EngSyllable.ToLower() + "-";
 
                 // Counts are capped for display: correct and wrong show "999+" from 1000 up, and
                 // the total shows "9999+" from 10000 up.
-                if (MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].TrueCount < 1000)
+                if (MainPage.listWhthAllElementsHiragana[Hiragana.indexHiragana].TrueCount < 1000)
                 {
-                    Correct.Text = MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].TrueCount.ToString();
+                    Correct.Text = MainPage.listWhthAllElementsHiragana[Hiragana.indexHiragana].TrueCount.ToString();
                 }
                 else
                 {
                     Correct.Text = "999+";
                 }
 
-                if (MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].FalseCount < 1000)
+                if (MainPage.listWhthAllElementsHiragana[Hiragana.indexHiragana].FalseCount < 1000)
                 {
-                    Uncorrect.Text = MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].FalseCount.ToString();
+                    Uncorrect.Text = MainPage.listWhthAllElementsHiragana[Hiragana.indexHiragana].FalseCount.ToString();
                 }
                 else
                 {
                     Uncorrect.Text = "999+";
                 }
 
-                if (MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].TotalCount < 10000)
+                if (MainPage.listWhthAllElementsHiragana[Hiragana.indexHiragana].TotalCount < 10000)
                 {
-                    All.Text = "all " + MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].TotalCount.ToString();
+                    All.Text = "all " + MainPage.listWhthAllElementsHiragana[Hiragana.indexHiragana].TotalCount.ToString();
                 }
                 else
                 {
@@ -69,25 +69,25 @@ namespace Beta_0_JP
                 // by 0.7 when wrong answers lead, and left as is on a tie. For example, 40 correct
                 // and 10 wrong give 52, so the label shows 52% and the colour index is 52 / 5 =
                 // 10.
-                if (MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].TrueCount > MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].FalseCount)
+                if (MainPage.listWhthAllElementsHiragana[Hiragana.indexHiragana].TrueCount > MainPage.listWhthAllElementsHiragana[Hiragana.indexHiragana].FalseCount)
                 {
-                    score = (int)(MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].TrueCount * 1.3);
+                    score = (int)(MainPage.listWhthAllElementsHiragana[Hiragana.indexHiragana].TrueCount * 1.3);
                     percentText = score.ToString();
                     colorIndex = score / 5;
                 }
-                else if (MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].TrueCount < MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].FalseCount)
+                else if (MainPage.listWhthAllElementsHiragana[Hiragana.indexHiragana].TrueCount < MainPage.listWhthAllElementsHiragana[Hiragana.indexHiragana].FalseCount)
                 {
-                    score = (int)(MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].TrueCount * 0.7);
+                    score = (int)(MainPage.listWhthAllElementsHiragana[Hiragana.indexHiragana].TrueCount * 0.7);
                     colorIndex = score / 5;
                     percentText = score.ToString();
                 }
-                else if (MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].TrueCount == MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].FalseCount)
+                else if (MainPage.listWhthAllElementsHiragana[Hiragana.indexHiragana].TrueCount == MainPage.listWhthAllElementsHiragana[Hiragana.indexHiragana].FalseCount)
                 {
-                    score = MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].TrueCount;
+                    score = MainPage.listWhthAllElementsHiragana[Hiragana.indexHiragana].TrueCount;
                     colorIndex = score / 5;
                     percentText = score.ToString();
                 }
-                else if (MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].TotalCount == 0)
+                else if (MainPage.listWhthAllElementsHiragana[Hiragana.indexHiragana].TotalCount == 0)
                 {
                     colorIndex = 0;
                     percentText = "0";
@@ -105,7 +105,7 @@ namespace Beta_0_JP
 
                 // An unanswered syllable gets a white outline instead of a colour from
                 // stackColors.
-                if (MainPage.listWhthAllElementsHiragana[Hiragana.idHiragana].TotalCount != 0)
+                if (MainPage.listWhthAllElementsHiragana[Hiragana.indexHiragana].TotalCount != 0)
                 {
                     Triangle.Stroke = new SolidColorBrush(Color.FromHex(MainPage.stackColors[colorIndex]));
                 }
@@ -119,59 +119,59 @@ namespace Beta_0_JP
             else if (Katakana.katakana)
             {
                 Alphabet.Text = "katakana";
-                JapanSyllable.Text = MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].JapanSyllable;
-                EngSyllable.Text = "-" + MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].EngSyllable.ToLower() + "-";
+                JapanSyllable.Text = MainPage.listWhthAllElementsKatakana[Katakana.indexKatakana].JapanSyllable;
+                EngSyllable.Text = "-" + MainPage.listWhthAllElementsKatakana[Katakana.indexKatakana].EngSyllable.ToLower() + "-";
                 // These plain values are set first and then replaced by the capped values below.
-                Correct.Text = MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TrueCount.ToString();
-                Uncorrect.Text = MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].FalseCount.ToString();
-                All.Text = "all " + MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TotalCount.ToString();
+                Correct.Text = MainPage.listWhthAllElementsKatakana[Katakana.indexKatakana].TrueCount.ToString();
+                Uncorrect.Text = MainPage.listWhthAllElementsKatakana[Katakana.indexKatakana].FalseCount.ToString();
+                All.Text = "all " + MainPage.listWhthAllElementsKatakana[Katakana.indexKatakana].TotalCount.ToString();
 
-                if (MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TrueCount < 1000)
+                if (MainPage.listWhthAllElementsKatakana[Katakana.indexKatakana].TrueCount < 1000)
                 {
-                    Correct.Text = MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TrueCount.ToString();
+                    Correct.Text = MainPage.listWhthAllElementsKatakana[Katakana.indexKatakana].TrueCount.ToString();
                 }
                 else
                 {
                     Correct.Text = "999+";
                 }
 
-                if (MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].FalseCount < 1000)
+                if (MainPage.listWhthAllElementsKatakana[Katakana.indexKatakana].FalseCount < 1000)
                 {
-                    Uncorrect.Text = MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].FalseCount.ToString();
+                    Uncorrect.Text = MainPage.listWhthAllElementsKatakana[Katakana.indexKatakana].FalseCount.ToString();
                 }
                 else
                 {
                     Uncorrect.Text = "999+";
                 }
 
-                if (MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TotalCount < 10000)
+                if (MainPage.listWhthAllElementsKatakana[Katakana.indexKatakana].TotalCount < 10000)
                 {
-                    All.Text = "all " + MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TotalCount.ToString();
+                    All.Text = "all " + MainPage.listWhthAllElementsKatakana[Katakana.indexKatakana].TotalCount.ToString();
                 }
                 else
                 {
                     All.Text = "all 9999+";
                 }
 
-                if (MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TrueCount > MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].FalseCount)
+                if (MainPage.listWhthAllElementsKatakana[Katakana.indexKatakana].TrueCount > MainPage.listWhthAllElementsKatakana[Katakana.indexKatakana].FalseCount)
                 {
-                    score = (int)(MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TrueCount * 1.3);
+                    score = (int)(MainPage.listWhthAllElementsKatakana[Katakana.indexKatakana].TrueCount * 1.3);
                     percentText = score.ToString();
                     colorIndex = score / 5;
                 }
-                else if (MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TrueCount < MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].FalseCount)
+                else if (MainPage.listWhthAllElementsKatakana[Katakana.indexKatakana].TrueCount < MainPage.listWhthAllElementsKatakana[Katakana.indexKatakana].FalseCount)
                 {
-                    score = (int)(MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TrueCount * 0.7);
+                    score = (int)(MainPage.listWhthAllElementsKatakana[Katakana.indexKatakana].TrueCount * 0.7);
                     colorIndex = score / 5;
                     percentText = score.ToString();
                 }
-                else if (MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TrueCount == MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].FalseCount)
+                else if (MainPage.listWhthAllElementsKatakana[Katakana.indexKatakana].TrueCount == MainPage.listWhthAllElementsKatakana[Katakana.indexKatakana].FalseCount)
                 {
-                    score = MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TrueCount;
+                    score = MainPage.listWhthAllElementsKatakana[Katakana.indexKatakana].TrueCount;
                     colorIndex = score / 5;
                     percentText = score.ToString();
                 }
-                else if (MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TotalCount == 0)
+                else if (MainPage.listWhthAllElementsKatakana[Katakana.indexKatakana].TotalCount == 0)
                 {
                     colorIndex = 0;
                     percentText = "0";
@@ -185,7 +185,7 @@ namespace Beta_0_JP
 
                 Percent.Text = percentText + "%";
 
-                if (MainPage.listWhthAllElementsKatakana[Katakana.idKatakana].TotalCount != 0)
+                if (MainPage.listWhthAllElementsKatakana[Katakana.indexKatakana].TotalCount != 0)
                 {
                     Triangle.Stroke = new SolidColorBrush(Color.FromHex(MainPage.stackColors[colorIndex]));
                 }
@@ -207,20 +207,20 @@ namespace Beta_0_JP
                 {
                     // The database row id is one more than the list index, so index 0 maps to
                     // record 1.
-                    await App.Database.ResetSyllableHiragana(Hiragana.idHiragana + 1);
+                    await App.Database.ResetSyllableHiragana(Hiragana.indexHiragana + 1);
                     // The cached list is reloaded after the reset so later pages read the zeroed
                     // counts instead of the old ones.
                     MainPage.listWhthAllElementsHiragana = new List<DbTables>(await App.Database.GetAllFromTablesHiragana());
                     // ChangeColor checks switchToButtonResetHiragana itself, so that flag must
                     // still be true here and may only be cleared afterwards.
-                    await ChangeColor(Hiragana.idHiragana);
+                    await ChangeColor(Hiragana.indexHiragana);
                     switchToButtonResetHiragana = false;
                 }
                 else if (switchToButtonResetKatakana)
                 {
-                    await App.Database.ResetSyllableKatakana(Katakana.idKatakana + 1);
+                    await App.Database.ResetSyllableKatakana(Katakana.indexKatakana + 1);
                     MainPage.listWhthAllElementsKatakana = new List<DbTables>(await App.Database.GetAllFromTablesKatakana());
-                    await ChangeColor(Katakana.idKatakana);
+                    await ChangeColor(Katakana.indexKatakana);
                     switchToButtonResetKatakana = false;
                 }
                 await Navigation.PopPopupAsync();

@@ -20,7 +20,7 @@ namespace Beta_0_JP
         /// uses transparent colours plus IsEnabled = false, not IsVisible.
         /// </summary>
         public static Button NextButtonKatakana = new Button();
-        public static int idKatakana;
+        public static int indexKatakana;
         public static bool katakana = false;
 
         /// <summary>
@@ -518,7 +518,7 @@ namespace Beta_0_JP
             // These static values identify the tapped syllable by its list index and are set
             // before the popup is created.
             katakana = true;
-            idKatakana = id;
+            indexKatakana = id;
             // Disabled so no second popup can be opened while this one is being pushed.
             for (int i = 1; i < 91; i += 3)
             {
